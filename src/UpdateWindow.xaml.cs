@@ -72,27 +72,27 @@ namespace USB_C_Dock_Firmware_Update_tool
             {
                 // Starts checked because every target below starts with IsChioce true.
                 cb_allCheck.IsChecked = true;
-                string pathConfig = strBasePath + "Config.ini";
+                string pathConfig = strBasePath + Utils.ConfigFileName;
                 for(int i=1;i<=tc.TargetCount;i++)
                 {
-                    string strKey = "target" + i;
+                    string strKey = Utils.DefualtTargetSecton + i;
                     FirmwareInfo firmwareInfo = new FirmwareInfo();
-                    firmwareInfo.DisplayName = Utils.ReadString(strKey, "DisplayName", pathConfig);
-                    firmwareInfo.CheckTarget = Utils.ReadString(strKey, "ResultCheckTarget", pathConfig);
-                    firmwareInfo.Path = Utils.ReadString(strKey, "TargetPath", pathConfig);
-                    firmwareInfo.Version = Utils.ReadString(strKey, "DisplayVersion", pathConfig);
+                    firmwareInfo.DisplayName = Utils.ReadString(strKey, Utils.DisplayNameKey, pathConfig);
+                    firmwareInfo.CheckTarget = Utils.ReadString(strKey, Utils.ResultCheckTargetKey, pathConfig);
+                    firmwareInfo.Path = Utils.ReadString(strKey, Utils.TargetPathKey, pathConfig);
+                    firmwareInfo.Version = Utils.ReadString(strKey, Utils.DisplayVersionKey, pathConfig);
 
-                    firmwareInfo.Parameter = Utils.ReadString(strKey, "TargetParameter", pathConfig);//升级参数
-                    firmwareInfo.TipsBeforeStart = Utils.ReadString(strKey, "TipsBeforeStart", pathConfig);
+                    firmwareInfo.Parameter = Utils.ReadString(strKey, Utils.TargetParameterKey, pathConfig);//升级参数
+                    firmwareInfo.TipsBeforeStart = Utils.ReadString(strKey, Utils.TipsBeforeStartKey, pathConfig);
 
-                    string sTime = Utils.ReadString(strKey, "TiemSpanAfterExecution", pathConfig);
+                    string sTime = Utils.ReadString(strKey, Utils.TiemSpanAfterExecutionKey, pathConfig);
                     // The value is in seconds, and a non-numeric value makes Convert.ToInt32
                     // throw.
                     firmwareInfo.TiemSpanAfterExecution = string.IsNullOrEmpty(sTime) ? 0 : Convert.ToInt32(sTime);
-                    firmwareInfo.UpdateErrorTips = Utils.ReadString(strKey, "UpdateErrorTips", pathConfig);
-                    firmwareInfo.UpdateOKTips = Utils.ReadString(strKey, "UpdateOKTips", pathConfig);
-                    firmwareInfo.ResultCheckContent = Utils.ReadString(strKey, "ResultCheckContent", pathConfig);
-                    firmwareInfo.UpdateToolName = Utils.ReadString(strKey, "UpdateToolName", pathConfig);
+                    firmwareInfo.UpdateErrorTips = Utils.ReadString(strKey, Utils.UpdateErrorTipsKey, pathConfig);
+                    firmwareInfo.UpdateOKTips = Utils.ReadString(strKey, Utils.UpdateOKTipsKey, pathConfig);
+                    firmwareInfo.ResultCheckContent = Utils.ReadString(strKey, Utils.ResultCheckContentKey, pathConfig);
+                    firmwareInfo.UpdateToolName = Utils.ReadString(strKey, Utils.UpdateToolNameKey, pathConfig);
                     firmwareInfo.IsChioce = true;
                     firmwareInfo.UpdateStatus = 0;
 
@@ -108,7 +108,7 @@ namespace USB_C_Dock_Firmware_Update_tool
         /// </summary>
         private void GetConfigInfo()
         {
-            string strConfigFile = strBasePath+"Config.ini";
+            string strConfigFile = strBasePath+Utils.ConfigFileName;
             if(File.Exists(strConfigFile))
             {
                 tc = Utils.GetToolConfig();
