@@ -157,7 +157,7 @@ namespace USB_C_Dock_Firmware_Update_tool
             }
             IsUpdate = true;
 
-            bool b = false;
+            bool bSuccess = false;
 
             foreach (FirmwareInfo fw in listFWInfos)
             {
@@ -185,12 +185,12 @@ namespace USB_C_Dock_Firmware_Update_tool
                                 if (CheckUpdate(strBasePath + fw.CheckTarget, fw.ResultCheckContent))
                                 {
                                     fw.UpdateStatus = 2;
-                                    b = true;
+                                    bSuccess = true;
                                 }
                                 else
                                 {
                                     fw.UpdateStatus = 3;
-                                    b = false;
+                                    bSuccess = false;
                                     // A failed check stops the later targets once the error tip is
                                     // shown.
                                     IsUpdate = false;
@@ -201,18 +201,18 @@ namespace USB_C_Dock_Firmware_Update_tool
                                 // 4, not 2, so the completion check below never counts this target
                                 // as done.
                                 fw.UpdateStatus = 4;
-                                b = true;
+                                bSuccess = true;
                             }
 
                         }
                         else
                         {
                             fw.UpdateStatus = 3;
-                            b = false;
+                            bSuccess = false;
                             IsUpdate = false;
                         }
 
-                        if (b)
+                        if (bSuccess)
                         {
                             ShowTips(fw.UpdateOKTips);
                         }
