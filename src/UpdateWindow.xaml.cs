@@ -357,7 +357,7 @@ namespace USB_C_Dock_Firmware_Update_tool
         {
             // Invoke blocks the update thread until the dialog closes, so tips appear one at a
             // time in loop order.
-            Application.Current.Dispatcher.Invoke(new Action(() => {
+            Application.Current.Dispatcher.Invoke(() => {
 
                 ErrorMsgWindow msgWindow = new ErrorMsgWindow();
 
@@ -366,7 +366,7 @@ namespace USB_C_Dock_Firmware_Update_tool
 
                 TipsResult = (bool)msgWindow.DialogResult;
 
-            })
+            }
 
                 );
         }
